@@ -1,0 +1,3 @@
+namespace ThunderboltShare.Services;
+
+public delegate void PageChanging(PageInfo oldPageInfo, PageInfo newPageInfo);

@@ -1,0 +1,14 @@
+using System.Collections.ObjectModel;
+
+namespace ThunderboltShare.View;
+
+public static class ObservableCollectionExtensions
+{
+    public static void AddRange<T>(this ObservableCollection<T> collection, IEnumerable<T> items)
+    {
+        foreach (var item in items)
+        {
+            collection.Add(item);
+        }
+    }
+}

@@ -1,0 +1,6 @@
+namespace ThunderboltShareCore;
+public class InvalidArgumentException : ArgumentException
+{
+    public InvalidArgumentException() : base() { }
+    public InvalidArgumentException(string msg) : base(msg) { }
+}

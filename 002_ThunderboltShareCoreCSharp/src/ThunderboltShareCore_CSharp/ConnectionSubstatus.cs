@@ -1,0 +1,10 @@
+namespace ThunderboltShare;
+
+public enum ConnectionSubstatus
+{
+    eConnectedDirect,
+    eConnectedIndirectUnknown,
+    eConnectedIndirectNat,
+    eConnectedIndirectTcpRelay,
+    eConnectedIndirectCloudRelay
+}

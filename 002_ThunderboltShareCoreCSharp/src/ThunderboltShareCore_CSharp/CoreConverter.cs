@@ -1,0 +1,5 @@
+namespace ThunderboltShare;
+
+public class CoreConverter
+{
+}

@@ -1,0 +1,9 @@
+namespace ThunderboltShare;
+
+public enum TransferInProgressStatus
+{
+    eIdle,
+    eStartPending,
+    eStarted,
+    eCancelPending
+}
