@@ -464,7 +464,7 @@ namespace ThunderboltShare
     ////
     public unsafe partial class CoreDriveMigrationTask : IDisposable
     {
-        public Base.SizedRecord077* m_DriveMigrationTask;
+        internal Base.SizedRecord077* m_DriveMigrationTask;
 
 
         protected virtual void Dispose(bool disposing)
@@ -490,7 +490,7 @@ namespace ThunderboltShare
     ////
     public unsafe partial class CoreFolderMigrationTask : IDisposable
     {
-        public Base.SizedRecord087* m_FolderMigrationTask;
+        internal Base.SizedRecord087* m_FolderMigrationTask;
 
 
         protected virtual void Dispose(bool disposing)
@@ -576,6 +576,10 @@ namespace ThunderboltShare
             ConnectedPC,
             Override,
             Local,
+            UNKNOWN = Checking,
+            CheckingStatus = Checking,
+            NO_LICENSE = NotLicensed,
+            Licensed = ThunderboltDevice,
         }
 
         [Flags]

@@ -6,5 +6,12 @@ public enum ConnectionSubstatus
     eConnectedIndirectUnknown,
     eConnectedIndirectNat,
     eConnectedIndirectTcpRelay,
-    eConnectedIndirectCloudRelay
+    eConnectedIndirectCloudRelay,
+    // session states raised with ConnectionStatusChanged
+    Connected = 100,
+    Unlicensed,
+    UpdateRequired,
+    PendingAuthError,
+    PendingOtherFailure,
+    RemoteSideIsBad
 }
