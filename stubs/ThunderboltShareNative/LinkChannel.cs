@@ -65,8 +65,8 @@ namespace ThunderboltShareNative
         {
             m_Stop = true;
             m_Connected = false;
-            m_Client?.Close();
             m_Listener?.Stop();
+            m_Client?.Close();
             if (Thread.CurrentThread != m_Thread && m_Thread.IsAlive)
             {
                 m_Thread.Join(2000);
@@ -275,13 +275,22 @@ namespace ThunderboltShareNative
             try
             {
                 var hello = ReadFrame(stream);
-                string text = hello?.type == ControlFrame ? Encoding.UTF8.GetString(hello.Value.payload) : "";
+                if (hello == null)
+                {
+                    // closed before it said hello: wait for the other computer again
+                    return false;
+                }
+                string text = hello.Value.type == ControlFrame ? Encoding.UTF8.GetString(hello.Value.payload) : "";
                 if (text.StartsWith("HELLO "))
                 {
                     peer = JsonSerializer.Deserialize<PeerInfo>(text.Substring(6));
                 }
             }
-            catch (Exception ex) when (ex is IOException || ex is JsonException || ex is InvalidDataException)
+            catch (IOException ex) when (ex.InnerException is SocketException socketException && socketException.SocketErrorCode == SocketError.TimedOut)
+            {
+                peer = null;
+            }
+            catch (JsonException)
             {
                 peer = null;
             }

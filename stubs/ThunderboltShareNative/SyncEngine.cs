@@ -95,7 +95,7 @@ namespace ThunderboltShareNative
     {
         protected readonly AppContainer m_App;
         private readonly List<nint> m_NativeNodes = new List<nint>();
-        private Thread m_Worker;
+        private volatile bool m_Running;
         private volatile bool m_StopRequested;
         private NativeSyncReport m_Report;
 
@@ -118,7 +118,7 @@ namespace ThunderboltShareNative
 
         public ICoreConflictResolver ConflictResolver { get; set; }
 
-        public bool IsInProgress => m_Worker != null && m_Worker.IsAlive;
+        public bool IsInProgress => m_Running;
 
         protected volatile UiNode Root;
 
@@ -181,8 +181,8 @@ namespace ThunderboltShareNative
             }
             ICoreProgress progress = converter->Progress;
             m_StopRequested = false;
-            m_Worker = new Thread(() => Run(progress, pairs)) { IsBackground = true, Name = Kind };
-            m_Worker.Start();
+            m_Running = true;
+            new Thread(() => Run(progress, pairs)) { IsBackground = true, Name = Kind }.Start();
             return true;
         }
 
@@ -246,6 +246,7 @@ namespace ThunderboltShareNative
                     Kind, report.SyncResult, report.SendSuccesses, report.SentBytes, report.SendFailures, report.ReceiveSuccesses, report.ReceivedBytes, report.ReceiveFailures, state.Warnings));
             }
             m_Report = report;
+            m_Running = false;
             progress.Finished(report.SyncResult == CoreSyncResult.FINISHED_SUCCESSFULLY || report.SyncResult == CoreSyncResult.FINISHED_WITH_WARNINGS);
         }
 
