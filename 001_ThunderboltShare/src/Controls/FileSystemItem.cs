@@ -1,6 +1,5 @@
 using System;
 using System.Collections.ObjectModel;
-using ThunderboltShare.Com;
 using ThunderboltShare.View;
 
 namespace ThunderboltShare.Controls;

@@ -6,7 +6,6 @@ using ThunderboltShareCore;
 namespace ThunderboltShare.Controls;
 
 [WinRT.GeneratedBindableCustomProperty]
-[WinRT.WinRTExposedType(typeof(Microsoft.UI.Xaml.Data.WinUIBindableICustomPropertyProviderWinRTTypeDetails))]
 public partial class FolderSelectionControlViewModel : ObservableObject
 {
     [ObservableProperty]

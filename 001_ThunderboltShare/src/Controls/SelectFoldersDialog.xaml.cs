@@ -142,7 +142,7 @@ public sealed partial class SelectFoldersDialog : UserControl, IDialogUserContro
 
     public bool InitializeDialog(Microsoft.UI.Xaml.Controls.ContentDialog dialog)
     {
-        global::Util.IfNullThrow(dialog);
+        Util.IfNullThrow(dialog);
         dialog.PrimaryButtonClick += (sender, args) =>
         {
             var deferral = args.GetDeferral();

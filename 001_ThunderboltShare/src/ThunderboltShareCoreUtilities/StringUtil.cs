@@ -105,7 +105,7 @@ public static class StringUtil
         }
     }
 
-    public static string GetNonNull(string str)
+    public static string GetNonNull(this string str)
     {
         if (str is null)
         {

@@ -20,6 +20,22 @@ namespace ThunderboltShare
     /// </summary>
     public partial class App : Application
     {
+        public const string ToolsPage = Views.Pages.ToolsPage.PageName;
+        public const string ReconnectPage = Views.Pages.ReconnectPage.PageName;
+        public const string SyncSelectionPage = Views.Pages.SyncSelectionPage.PageName;
+        public const string SyncProgressPage = Views.Pages.SyncProgressPage.PageName;
+        public const string SyncFinishedPage = Views.Pages.SyncFinishedPage.PageName;
+        public const string MigrationOldNewPage = Views.Pages.MigrationOldNewPage.PageName;
+        public const string MigrationProgressPage = Views.Pages.MigrationProgressPage.PageName;
+        public const string MigrationFinishedPage = Views.Pages.MigrationFinishedPage.PageName;
+        public const string ExtendedDisplayPage = Views.Pages.ExtendedDisplayPage.PageName;
+        public const string DiagnosticsPage = Views.Pages.DiagnosticsPage.PageName;
+        public const string Shortcut_RemoteDesktop = AppState.ShortcutPrefix + "RemoteDesktop";
+        public const string Shortcut_DragDrop = AppState.ShortcutPrefix + "DragDrop";
+        public const string Shortcut_Sync = AppState.ShortcutPrefix + "Sync";
+        public const string Shortcut_Transfer = AppState.ShortcutPrefix + "Transfer";
+        public const string Special_LicensingInfo = AppState.SpecialActionPrefix + "LicensingInfo";
+
         string m_SelectedLocale;
 
         public bool AppInitialized { get; private set; }
@@ -49,7 +65,7 @@ namespace ThunderboltShare
 
             LoadLanguage();
 
-            ElementTheme t = AppState.Main.Core.Theme;
+            ElementTheme t = (ElementTheme)AppState.Main.Core.Theme;
             if (t == ElementTheme.Light)
             {
                 Application.Current.RequestedTheme = ApplicationTheme.Light;

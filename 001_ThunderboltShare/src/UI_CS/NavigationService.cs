@@ -6,7 +6,6 @@ using Microsoft.UI.Xaml.Controls;
 using Microsoft.UI.Xaml.Media.Animation;
 using ThunderboltShare.Models;
 using ThunderboltShareCore;
-using ThunderboltShare._UI.WindowsHomePage;
 using ThunderboltShare.View;
 
 namespace ThunderboltShare.Services

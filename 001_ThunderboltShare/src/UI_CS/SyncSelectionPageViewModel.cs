@@ -1,5 +1,4 @@
 using CommunityToolkit.Mvvm.ComponentModel;
-using ThunderboltShare.FolderUpdateLogic;
 using ThunderboltShare.Models;
 using ThunderboltShare.ViewModel;
 using Microsoft.UI.Xaml;

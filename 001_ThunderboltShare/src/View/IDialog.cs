@@ -6,6 +6,7 @@ namespace ThunderboltShare.View;
 public enum DialogResult
 {
     Ok,
+    OK = Ok,
     Cancel,
     Yes,
     No,

@@ -42,7 +42,7 @@ public sealed partial class FileConflictDialog : UserControl, IDialogUserControl
         LeftLocationText.Text = LeftLocation.GetNonNull();
         RightLocationText.Text = RightLocation.GetNonNull();
 
-        if (Mode == TransferDialogMode.Remote)
+        if (Mode == TransferDialogMode.Sync)
         {
             LeftComputerLabel.Text = ResourceLoaderUtil.LoadString("LocalComputer");
             RightComputerLabel.Text = ResourceLoaderUtil.LoadString("RemoteComputer");

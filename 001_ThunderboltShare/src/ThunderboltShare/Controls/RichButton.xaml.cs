@@ -18,6 +18,36 @@ namespace ThunderboltShare.Controls
         public static readonly DependencyProperty LinkProperty =
             DependencyProperty.Register(nameof(Link), typeof(string), typeof(RichButton), new PropertyMetadata(null));
 
+        public static readonly DependencyProperty GlyphProperty =
+            DependencyProperty.Register(nameof(Glyph), typeof(string), typeof(RichButton), new PropertyMetadata(null));
+
+        public static readonly DependencyProperty StyleStringProperty =
+            DependencyProperty.Register(nameof(StyleString), typeof(string), typeof(RichButton), new PropertyMetadata(null));
+
+        public static readonly DependencyProperty CommandSubTextProperty =
+            DependencyProperty.Register(nameof(CommandSubText), typeof(string), typeof(RichButton), new PropertyMetadata(null));
+
+        // a Segoe Fluent Icons glyph shown beside the title
+        public string Glyph
+        {
+            get => (string)GetValue(GlyphProperty);
+            set => SetValue(GlyphProperty, value);
+        }
+
+        // "Accent" gives the button the accent colors
+        public string StyleString
+        {
+            get => (string)GetValue(StyleStringProperty);
+            set => SetValue(StyleStringProperty, value);
+        }
+
+        // a smaller line under the description
+        public string CommandSubText
+        {
+            get => (string)GetValue(CommandSubTextProperty);
+            set => SetValue(CommandSubTextProperty, value);
+        }
+
         public string Title
         {
             get => (string)GetValue(TitleProperty);
@@ -59,6 +89,12 @@ namespace ThunderboltShare.Controls
             if(this.Title?.Length > 30 || this.Description?.Length > 80)
             {
                 this.Width += 70;
+            }
+
+            if (StyleString == "Accent")
+            {
+                ControlGrid.Background = (Microsoft.UI.Xaml.Media.Brush)Application.Current.Resources["AccentFillColorDefaultBrush"];
+                ControlGrid.RequestedTheme = ActualTheme == ElementTheme.Dark ? ElementTheme.Light : ElementTheme.Dark;
             }
         }
 

@@ -4,7 +4,7 @@ namespace ThunderboltShare.View;
 
 public interface INavigationPage
 {
-    public static abstract string PageName { get; }
+    public static virtual string PageName => "";
 
     public virtual bool OnEntering() => true;
 

@@ -4,6 +4,9 @@ namespace ThunderboltShare.View;
 
 public static class ResourceLoaderUtil
 {
+    public const string LicenseDescriptionWithFeatures = "LicenseDescriptionWithFeatures";
+    public const string ItIsAFolder = "ItIsAFolder";
+
     public static string Localize(this string resourceID) => LoadString(resourceID);
 
     public static string LoadString(string resourceID)

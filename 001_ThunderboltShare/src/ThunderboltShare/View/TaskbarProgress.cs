@@ -32,6 +32,13 @@ public static partial class TaskbarProgress
         void SetProgressState(nint hwnd, TBPFLAG tbpFlags);
     }
 
+    [ComImport]
+    [Guid("56FDF344-FD6D-11d0-958A-006097C9A090")]
+    [ClassInterface(ClassInterfaceType.None)]
+    private class CTaskbarList
+    {
+    }
+
     private static readonly ITaskbarList3 _taskbar;
 
     static TaskbarProgress()

@@ -502,7 +502,7 @@ namespace ThunderboltShare.Models
         {
             if (m_RepeatConflictAnswer) return m_LastConflictAnswer;
 
-            DispatcherQueue currDispatcher = m_AppState.MainWindow.DispatcherQueue;
+            var currDispatcher = m_AppState.MainWindow.DispatcherQueue;
             ManualResetEventSlim resetEvent = new ManualResetEventSlim(false);
             CoreConflictResolution resolution = CoreConflictResolution.Left;
             currDispatcher.TryEnqueue(async () =>

@@ -43,7 +43,7 @@ public class LanguageInfo
                 EnglishName = cultureCode;
             }
         }
-        DisplayName = global::StringUtil.CapitalizeFirstCharacter(DisplayName);
+        DisplayName = StringUtil.CapitalizeFirstCharacter(DisplayName);
     }
 
     public override string ToString()

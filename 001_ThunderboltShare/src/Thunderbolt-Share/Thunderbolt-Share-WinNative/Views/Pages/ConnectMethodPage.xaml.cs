@@ -1,7 +1,6 @@
 using Microsoft.UI.Xaml;
 using Microsoft.UI.Xaml.Controls;
 using ThunderboltShare.Controls;
-using ThunderboltShare.Domain.Models;
 using ThunderboltShare.ViewModel;
 
 namespace ThunderboltShare.Views.Pages;

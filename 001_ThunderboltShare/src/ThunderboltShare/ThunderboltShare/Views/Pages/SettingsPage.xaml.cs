@@ -101,7 +101,7 @@ public sealed partial class SettingsPage : BasePage, INavigationPage
         {
             var useTheme = EnumHelper.GetEnum<ElementTheme>(selectedTheme);
             ThemeHelper.RootTheme = useTheme;
-            AppState.Main.Core.Theme = useTheme;
+            AppState.Main.Core.Theme = (CoreApplicationTheme)useTheme;
         }
     }
 

@@ -1,5 +1,3 @@
-using ThunderboltShare.Core;
-using ThunderboltShare.Shared.Datatypes.RemoteLogging;
 using CommunityToolkit.Mvvm.ComponentModel;
 
 namespace ThunderboltShare.ViewModel;

@@ -47,7 +47,7 @@ public sealed partial class UpdateNeededPage : BasePage, View.INavigationPage
 
         // Cleanly shut down this process so that the updater can run
         Application? app = AppState.Main.App;
-        AppState.Main.Shutdown(restart: false);
+        AppState.Main.Shutdown(cancelRemoteWizard: false);
 
         if (app != null)
         {

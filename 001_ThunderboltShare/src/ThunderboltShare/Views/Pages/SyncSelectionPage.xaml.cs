@@ -9,7 +9,7 @@ namespace ThunderboltShare.Views.Pages
     /// <summary>
     /// SyncSelectionPage.
     /// </summary>
-    public sealed partial class SyncSelectionPage : global::ThunderboltShare.View.BasePage, global::ThunderboltShare.View.INavigationPage
+    public sealed partial class SyncSelectionPage : global::ThunderboltShare.Views.Pages.BasePage, global::ThunderboltShare.View.INavigationPage
     {
         public const string PageName = "SyncSelectionPage";
         public global::ThunderboltShare.ViewModel.SyncSelectionPageViewModel ViewModel;
