@@ -3,7 +3,7 @@ using ThunderboltShare.View;
 
 namespace ThunderboltShare.UI;
 
-// {uid:Uid Key=ResourceName}: the localized string of a resource, where x:Uid has no property to set
+// {uid:Uid Key=...}: the localized string named by Key, where x:Uid has no property to set
 [MarkupExtensionReturnType(ReturnType = typeof(string))]
 public partial class Uid : MarkupExtension
 {
