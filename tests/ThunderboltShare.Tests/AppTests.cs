@@ -1,4 +1,5 @@
 using System.Security.Cryptography.X509Certificates;
+using System.Text.RegularExpressions;
 using ThunderboltShare;
 using ThunderboltShare.Services;
 using ThunderboltShare.View;
@@ -159,5 +160,53 @@ public class AppTests
         computer.Children[0].IsChecked = true;
         Assert.Null(computer.IsChecked);
         Assert.True(pair.A.MigrationEngine.IsAtLeastOneItemSelected());
+    }
+}
+
+// How the app's pages and controls are joined to their code
+public class JoinTests
+{
+    private static readonly string s_Source = Path.Combine(TestHome.RepositoryRoot(), "001_ThunderboltShare", "src");
+
+    [Fact]
+    public void EveryNavigationItemReachesAPageOrAnAction()
+    {
+        var window = System.Xml.Linq.XDocument.Load(Path.Combine(s_Source, "Views", "MainWindow.xaml"));
+        List<string> tags = window.Descendants().Select(e => (string)e.Attribute("Tag")).Where(t => t != null).ToList();
+        var pages = typeof(App).Assembly.GetTypes().Select(t => t.GetField("PageName")?.GetValue(null) as string).Where(n => n != null);
+        var actions = typeof(App).GetFields().Where(f => f.IsLiteral && (f.Name.StartsWith("Shortcut_") || f.Name.StartsWith("Special_"))).Select(f => (string)f.GetValue(null));
+        Assert.All(tags, tag => Assert.True(pages.Contains(tag) || actions.Contains(tag), tag + " reaches nothing"));
+        Assert.Contains(App.Shortcut_RemoteDesktop, tags);
+        Assert.Contains(App.Special_LicensingInfo, tags);
+        Assert.Contains("HelpPage", tags);
+    }
+
+    [Fact]
+    public void EveryClickHandlerIsWiredInItsXaml()
+    {
+        int handlers = 0;
+        foreach (string xamlFile in Directory.EnumerateFiles(s_Source, "*.xaml", SearchOption.AllDirectories))
+        {
+            string xaml = File.ReadAllText(xamlFile);
+            string className = Regex.Match(xaml, @"x:Class=""[\w.]*\.(\w+)""").Groups[1].Value;
+            foreach (string codeFile in Directory.EnumerateFiles(Path.GetDirectoryName(xamlFile), "*.cs"))
+            {
+                string code = File.ReadAllText(codeFile);
+                if (className.Length == 0 || !code.Contains("partial class " + className + " "))
+                {
+                    continue;
+                }
+                foreach (Match handler in Regex.Matches(code, @"void (\w+)\(object sender, (?:Microsoft\.UI\.Xaml\.)?RoutedEventArgs e\)"))
+                {
+                    string name = handler.Groups[1].Value;
+                    if (!code.Contains("+= " + name))
+                    {
+                        handlers++;
+                        Assert.True(xaml.Contains("\"" + name + "\""), name + " of " + className + " is not wired");
+                    }
+                }
+            }
+        }
+        Assert.True(handlers > 30);
     }
 }

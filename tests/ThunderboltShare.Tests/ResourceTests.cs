@@ -9,16 +9,6 @@ namespace ThunderboltShare.Tests;
 // The app's strings and assets: every key the code and XAML read is in the .resw, every asset is in the output
 public class ResourceTests
 {
-    private static string RepositoryRoot()
-    {
-        string folder = AppContext.BaseDirectory;
-        while (!File.Exists(Path.Combine(folder, "ThunderboltShare.sln")))
-        {
-            folder = Path.GetDirectoryName(folder);
-        }
-        return folder;
-    }
-
     private static readonly (string pattern, string[] suffixes)[] s_KeyReaders =
     {
         (@"(?:LoadString|Localize|BrandUid|LoadUid|LoadBrandedStringSubstitution|GetString)\(\s*[""'](\w+)[""']", new[] { "" }),
@@ -35,7 +25,7 @@ public class ResourceTests
     [Fact]
     public void EveryKeyTheAppReadsIsInTheResources()
     {
-        string app = Path.Combine(RepositoryRoot(), "001_ThunderboltShare");
+        string app = Path.Combine(TestHome.RepositoryRoot(), "001_ThunderboltShare");
         var resources = XDocument.Load(Path.Combine(app, "Strings", "en-US", "Resources.resw")).Root.Elements("data")
             .ToDictionary(d => (string)d.Attribute("name"), d => (string)d.Element("value"));
 

@@ -51,6 +51,16 @@ public sealed class TestHome : IDisposable
         }
     }
 
+    public static string RepositoryRoot()
+    {
+        string folder = AppContext.BaseDirectory;
+        while (!File.Exists(Path.Combine(folder, "ThunderboltShare.sln")))
+        {
+            folder = Path.GetDirectoryName(folder);
+        }
+        return folder;
+    }
+
     public static int FreePort()
     {
         var listener = new TcpListener(IPAddress.Loopback, 0);

@@ -203,10 +203,7 @@ namespace ThunderboltShare
                     selectedItem = FindNavigationViewItem(mainNavView.MenuItems.OfType<NavigationViewItem>(), groupOrPageSelected) ??
                             FindNavigationViewItem(mainNavView.FooterMenuItems.OfType<NavigationViewItem>(), groupOrPageSelected);
 
-                    if (selectedItem != null)
-                    {
-                        mainNavView.SelectedItem = selectedItem;
-                    }
+                    mainNavView.SelectedItem = selectedItem;
                 }
             }
 

@@ -341,14 +341,17 @@ namespace ThunderboltShare.View
 
         public void SetTaskbarProgressState(TaskbarProgress.TBPFLAG state)
         {
+            TaskbarProgress.SetState(this, state);
         }
 
         public void SetTaskbarProgressValue(ulong completed, ulong total)
         {
+            TaskbarProgress.SetValue(this, completed, total);
         }
 
         public void ClearTaskbarProgress()
         {
+            TaskbarProgress.Clear(this);
         }
     }
 }

@@ -25,6 +25,7 @@ public sealed partial class EulaWindow : WindowEx
         LoadEulaText();
 
         _resultTcs = new TaskCompletionSource<bool>();
+        Closed += (sender, args) => _resultTcs.TrySetResult(false); // closing the window declines
 
         // Window setup
         Title = AppState.Main.Brand.Name;

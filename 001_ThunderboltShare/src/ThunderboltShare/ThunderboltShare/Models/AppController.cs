@@ -800,13 +800,16 @@ namespace ThunderboltShare.Models
             m_AppState.ViewModel.StressTestViewModel.IsRunning = m_AppState.Core.StartDiagnosticsStressTest(numWorkerThreads, bufferSize);
             if (m_AppState.ViewModel.StressTestViewModel.IsRunning)
             {
+                ResetDiagnosticsData();
                 m_DiagnosticsInitialStats = m_AppState.Core.ChannelStatistics;
                 m_DiagnosticsLastStats = m_DiagnosticsInitialStats;
                 if (m_DiagnosticsLastStats == null)
                 {
                     return false;   // shouldn't happen
                 }
-                ResetDiagnosticsData();
+                // the first reading counts only what was sent since the test started
+                m_LastBytesSent = m_DiagnosticsInitialStats.BytesSent;
+                m_LastBytesReceived = m_DiagnosticsInitialStats.BytesReceived;
                 m_DiagnosticsStopwatch.Restart();
                 m_DiagnosticsStatusTimer.Start();
             }

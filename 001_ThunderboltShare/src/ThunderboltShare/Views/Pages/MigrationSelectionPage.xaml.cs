@@ -159,6 +159,7 @@ public sealed partial class MigrationSelectionPage : BasePage, INavigationPage
             dialog.SourceDrive = driveTask.SourceDrive;
             dialog.DestDrive = driveTask.DestDrive;
             dialog.SourceDriveLabel = node.Name;
+            dialog.Editable = driveTask.UserCanEditProperties;
 
             DialogResult result = await AppState.Main.MainWindow.ShowContentDialog(dialog, ResourceLoaderUtil.LoadString("DriveMapping"), DialogButtons.OK_Cancel);
             if (result == DialogResult.OK)
