@@ -99,8 +99,6 @@ namespace ThunderboltShareNative
 
         public bool IsTransferWizardActive { get; set; }
 
-        public string LastToast { get; private set; }
-
         // Opens the logs folder in the shell
         public void ShowLogs()
         {
@@ -606,38 +604,27 @@ namespace ThunderboltShareNative
             }
         }
 
-        public bool IsRemoteControlActive => m_RemoteControlActive;
-
-        public bool IsDragDropWindowOpen { get; private set; }
-
+        // The drag-and-drop window is not rebuilt: it opens while the link is up
         public CoreResult StartDragDrop()
         {
             if (!IsConnected)
             {
                 return CoreResult.DeviceNotConnected;
             }
-            IsDragDropWindowOpen = true;
+            Module1.LogInfo("Drag and drop window opened");
             return CoreResult.OK;
         }
 
         public bool IsExtendedDisplayActive => m_ExtendedDisplayActive;
 
-        public CoreExtendedDisplayMonitorMode ExtendedDisplayMode { get; private set; }
-
-        public bool IsVirtualDisplayDriverInstalled { get; private set; }
-
+        // The virtual display driver is not rebuilt: the other computer shows the virtual monitor's window
         public CoreResult StartExtendedDisplay(CoreExtendedDisplayMonitorMode mode)
         {
-            if (!IsConnected)
-            {
-                return CoreResult.DeviceNotConnected;
-            }
-            IsVirtualDisplayDriverInstalled = true;
             if (!Send("VD_START " + (int)mode))
             {
                 return CoreResult.DeviceNotConnected;
             }
-            ExtendedDisplayMode = mode;
+            Module1.LogInfo("Extended display started: " + mode);
             m_ExtendedDisplayActive = true;
             return CoreResult.OK;
         }
@@ -654,14 +641,12 @@ namespace ThunderboltShareNative
         public void UninstallVirtualDisplayDriver()
         {
             m_ExtendedDisplayActive = false;
-            IsVirtualDisplayDriverInstalled = false;
             Module1.LogInfo("Virtual display driver uninstalled");
         }
 
         // The notification service is not rebuilt: the toast is logged
         public void SendToastNotification(ToastEventType eventType)
         {
-            LastToast = eventType.ToString();
             Module1.LogInfo("Toast notification: " + eventType);
         }
 
