@@ -97,6 +97,7 @@ namespace ThunderboltShareNative
         private readonly List<nint> m_NativeNodes = new List<nint>();
         private volatile bool m_Running;
         private volatile bool m_StopRequested;
+        private Thread m_Worker;
         private NativeSyncReport m_Report;
 
         private sealed class RunState
@@ -182,7 +183,8 @@ namespace ThunderboltShareNative
             ICoreProgress progress = converter->Progress;
             m_StopRequested = false;
             m_Running = true;
-            new Thread(() => Run(progress, pairs)) { IsBackground = true, Name = Kind }.Start();
+            m_Worker = new Thread(() => Run(progress, pairs)) { IsBackground = true, Name = Kind };
+            m_Worker.Start();
             return true;
         }
 
@@ -193,6 +195,11 @@ namespace ThunderboltShareNative
                 return false;
             }
             m_StopRequested = true;
+            // returns when the run has ended, so that a start can follow at once
+            if (Thread.CurrentThread != m_Worker)
+            {
+                m_Worker.Join();
+            }
             return true;
         }
 
@@ -232,7 +239,16 @@ namespace ThunderboltShareNative
                     else
                     {
                         progress.StatusUpdate(work[i].relative);
-                        stopResult = TransferFile(state, work[i].pair, work[i].relative);
+                        try
+                        {
+                            stopResult = TransferFile(state, work[i].pair, work[i].relative);
+                        }
+                        catch (Exception ex) when (ex is IOException || ex is UnauthorizedAccessException)
+                        {
+                            // a file that cannot be read fails as a copy does, and the run goes on
+                            TransferPair pair = work[i].pair;
+                            Failed(state, pair.ToRight ? pair.LeftIsLocal : !pair.LeftIsLocal, Path.Combine(pair.Left, work[i].relative), Path.Combine(pair.Right, work[i].relative), ex);
+                        }
                         progress.TicksCompleted((uint)(i + 1));
                         progress.TimeRemaining(clock.Elapsed.TotalSeconds / (i + 1) * (work.Count - i - 1));
                     }
@@ -400,17 +416,22 @@ namespace ThunderboltShareNative
             }
             catch (Exception ex) when (ex is IOException || ex is UnauthorizedAccessException)
             {
-                if (sending)
-                {
-                    report.SendFailures++;
-                }
-                else
-                {
-                    report.ReceiveFailures++;
-                }
-                Write(state, string.Format("Failed to copy {0} -> {1}: {2}", source, target, ex.Message));
+                Failed(state, sending, source, target, ex);
             }
             return null;
+        }
+
+        private void Failed(RunState state, bool sending, string source, string target, Exception ex)
+        {
+            if (sending)
+            {
+                state.Report.SendFailures++;
+            }
+            else
+            {
+                state.Report.ReceiveFailures++;
+            }
+            Write(state, string.Format("Failed to copy {0} -> {1}: {2}", source, target, ex.Message));
         }
 
         protected static CoreSystemIcon UserFolderIcon(string name)
@@ -602,6 +623,8 @@ namespace ThunderboltShareNative
         public void StopScan()
         {
             m_ScanStopRequested = true;
+            // returns when the scan has ended, so that a scan can start again at once
+            m_ScanWorker?.Join();
         }
 
         // The source's user folders (with the size of their files) and its data drives (with the space they use)

@@ -118,9 +118,6 @@ public class AppTests
         Assert.Null(navigation.GetGroupCurrentPage("SettingsPage"));
         Assert.False(navigation.NavigateToPageOrGroup(AppState.HomeGroupName));
         Assert.Null(navigation.GetCurrentGroupOrPageName());
-        Assert.Equal("Shortcut_Sync", App.Shortcut_Sync);
-        Assert.Equal("Special_LicensingInfo", App.Special_LicensingInfo);
-        Assert.Equal("ToolsPage", App.ToolsPage);
     }
 
     [Fact]

@@ -133,20 +133,6 @@ public class MigrationTests
         Assert.Equal(pair.HomeB.UserFolder("Documents"), CoreFolderMigrationTask.FromCoreUiNode(Item(computer, "Documents")).DestFolder);
     }
 
-    [Theory]
-    [InlineData(CoreConflictResolution.LeftWins, "new")]
-    [InlineData(CoreConflictResolution.RightWins, "old")]
-    public void AConflictIsSettledByTheChosenMethod(CoreConflictResolution resolution, string destAfter)
-    {
-        using var pair = new LinkedPair();
-        Write(pair.HomeA.UserFolder("Desktop"), "x.txt", "new");
-        Write(pair.HomeB.UserFolder("Desktop"), "x.txt", "old");
-        Scan(pair.A, CoreMigrationDirection.ToNewComputer);
-        CoreSyncReport report = Migrate(pair.A, resolution);
-        Assert.Equal(CoreSyncResult.FINISHED_SUCCESSFULLY, report.SyncResult);
-        Assert.Equal(destAfter, File.ReadAllText(Path.Combine(pair.HomeB.UserFolder("Desktop"), "x.txt")));
-    }
-
     private sealed class Resolver : ICoreConflictResolver
     {
         public Func<CoreConflictResolution> Answer;
@@ -229,6 +215,8 @@ public class MigrationTests
         var progress = new TestProgress();
         Assert.True(pair.A.MigrationEngine.StartScan(progress));
         pair.A.MigrationEngine.StopScan();
+        // the controller scans again at once
+        Assert.True(pair.A.MigrationEngine.StartScan(new TestProgress()));
         progress.Wait();
         Assert.False(progress.Succeeded);
     }

@@ -199,6 +199,56 @@ public class SyncTests
     }
 
     [Fact]
+    public async Task AStopReturnsWhenTheRunHasEndedSoAStartCanFollow()
+    {
+        using var pair = new LinkedPair();
+        string local = pair.HomeA.UserFolder("Documents"), remote = pair.HomeB.UserFolder("Documents");
+        Write(local, "x.txt", "left", Older);
+        Write(remote, "x.txt", "right", Newer);
+        Write(local, "y.txt", "second run");
+
+        // the first run is still in its conflict when the controller stops it and starts again
+        var asked = new ManualResetEventSlim();
+        var resolver = new Resolver();
+        resolver.Answer = () =>
+        {
+            asked.Set();
+            Thread.Sleep(300);
+            return CoreConflictResolution.RightWins;
+        };
+        var first = new TestProgress();
+        Task<CoreSyncReport> firstRun = Task.Run(() => Sync(pair.A, CoreSyncDirection.SyncBoth, CoreConflictResolution.Ask, resolver, progress: first));
+        Assert.True(asked.Wait(TimeSpan.FromSeconds(15)));
+        Assert.True(pair.A.SyncEngine.StopSync());
+        Assert.True(first.Done.IsSet);
+        Assert.Equal(CoreSyncResult.USER_CANCELED, (await firstRun).SyncResult);
+
+        CoreSyncReport report = Sync(pair.A, CoreSyncDirection.SyncBoth, CoreConflictResolution.Ask);
+        Assert.Equal(CoreSyncResult.FINISHED_SUCCESSFULLY, report.SyncResult);
+        Assert.Equal("second run", File.ReadAllText(Path.Combine(remote, "y.txt")));
+    }
+
+    [Fact]
+    public void AFileThatCannotBeReadFailsAndTheOthersAreCopied()
+    {
+        using var pair = new LinkedPair();
+        string local = pair.HomeA.UserFolder("Documents"), remote = pair.HomeB.UserFolder("Documents");
+        string locked = Write(local, "locked.txt", "same");
+        Write(remote, "locked.txt", "same");
+        Write(local, "other.txt", "copied");
+        pair.A.VerifyFileIntegrity = true;
+
+        CoreSyncReport report;
+        using (new FileStream(locked, FileMode.Open, FileAccess.Read, FileShare.None))
+        {
+            report = Sync(pair.A, CoreSyncDirection.SyncBoth, CoreConflictResolution.Ask);
+        }
+        Assert.Equal(CoreSyncResult.FINISHED_WITH_ERRORS, report.SyncResult);
+        Assert.Equal((1u, 1u), (report.SendFailures, report.SendSuccesses));
+        Assert.Equal("copied", File.ReadAllText(Path.Combine(remote, "other.txt")));
+    }
+
+    [Fact]
     public void ALostLinkEndsTheSyncAndNoLinkStartsNone()
     {
         using var pair = new LinkedPair();

@@ -178,6 +178,11 @@ namespace ThunderboltShare
                 {
                     AppState.Main?.Controller?.HandleSpecialAction(pageTag);
                 }
+                else if (args.InvokedItemContainer is NavigationViewItem { SelectsOnInvoked: false })
+                {
+                    // a shortcut that does not navigate runs on every click
+                    AppState.Main?.NavigationService?.NavigateToPageOrGroup(pageTag);
+                }
             }
         }
 

@@ -13,5 +13,11 @@ public static class CrashHandler
         {
             ThunderboltShareCore.LogError("Unobserved task exception: " + args.Exception);
         };
+
+        // an exception on the UI thread goes here
+        Microsoft.UI.Xaml.Application.Current.UnhandledException += (sender, args) =>
+        {
+            ThunderboltShareCore.LogError("Unhandled exception: " + args.Exception);
+        };
     }
 }

@@ -60,4 +60,7 @@ public sealed partial class UpdateNeededPage : BasePage, View.INavigationPage
     }
 
     #endregion
+
+    // Do not show the banner: the other computer closes the link on a version mismatch
+    public bool CanShowConnectionLost() => false;
 }

@@ -27,4 +27,7 @@ public sealed partial class UpdateOtherComputerPage : BasePage, View.INavigation
     {
         AppState.Main.Restart();
     }
+
+    // Do not show the banner: the other computer closes the link on a version mismatch
+    public bool CanShowConnectionLost() => false;
 }
