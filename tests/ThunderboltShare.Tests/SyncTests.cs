@@ -177,37 +177,15 @@ public class SyncTests
     }
 
     [Fact]
-    public void StoppingMidwayCancelsTheSync()
+    public async Task StoppingMidwayCancelsTheSyncAndAStartCanFollow()
     {
         using var pair = new LinkedPair();
         string local = pair.HomeA.UserFolder("Documents"), remote = pair.HomeB.UserFolder("Documents");
         Write(local, "1.txt", "left", Older);
         Write(remote, "1.txt", "right", Newer);
-        Write(local, "2.txt", "not copied");
+        Write(local, "2.txt", "second run");
 
-        var resolver = new Resolver();
-        resolver.Answer = () =>
-        {
-            Assert.True(pair.A.SyncEngine.IsSyncInProgress());
-            Assert.True(pair.A.SyncEngine.StopSync());
-            return CoreConflictResolution.NothingOrUseLast;
-        };
-        CoreSyncReport report = Sync(pair.A, CoreSyncDirection.SyncBoth, CoreConflictResolution.Ask, resolver);
-        Assert.Equal(CoreSyncResult.USER_CANCELED, report.SyncResult);
-        Assert.False(File.Exists(Path.Combine(remote, "2.txt")));
-        Assert.False(pair.A.SyncEngine.StopSync());
-    }
-
-    [Fact]
-    public async Task AStopReturnsWhenTheRunHasEndedSoAStartCanFollow()
-    {
-        using var pair = new LinkedPair();
-        string local = pair.HomeA.UserFolder("Documents"), remote = pair.HomeB.UserFolder("Documents");
-        Write(local, "x.txt", "left", Older);
-        Write(remote, "x.txt", "right", Newer);
-        Write(local, "y.txt", "second run");
-
-        // the first run is still in its conflict when the controller stops it and starts again
+        // the progress page's cancel while the run is in its conflict; the stop returns when the run has ended
         var asked = new ManualResetEventSlim();
         var resolver = new Resolver();
         resolver.Answer = () =>
@@ -222,10 +200,13 @@ public class SyncTests
         Assert.True(pair.A.SyncEngine.StopSync());
         Assert.True(first.Done.IsSet);
         Assert.Equal(CoreSyncResult.USER_CANCELED, (await firstRun).SyncResult);
+        Assert.False(File.Exists(Path.Combine(remote, "2.txt")));
+        Assert.False(pair.A.SyncEngine.StopSync());
 
+        // the controller starts again at once
         CoreSyncReport report = Sync(pair.A, CoreSyncDirection.SyncBoth, CoreConflictResolution.Ask);
         Assert.Equal(CoreSyncResult.FINISHED_SUCCESSFULLY, report.SyncResult);
-        Assert.Equal("second run", File.ReadAllText(Path.Combine(remote, "y.txt")));
+        Assert.Equal("second run", File.ReadAllText(Path.Combine(remote, "2.txt")));
     }
 
     [Fact]
