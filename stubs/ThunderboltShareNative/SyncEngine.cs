@@ -98,6 +98,8 @@ namespace ThunderboltShareNative
         private volatile bool m_Running;
         private volatile bool m_StopRequested;
         private Thread m_Worker;
+        private readonly object m_StopLock = new object();
+        private volatile bool m_WaitingForAnswer;
         private NativeSyncReport m_Report;
 
         private sealed class RunState
@@ -194,9 +196,15 @@ namespace ThunderboltShareNative
             {
                 return false;
             }
-            m_StopRequested = true;
-            // returns when the run has ended, so that a start can follow at once
-            if (Thread.CurrentThread != m_Worker)
+            bool waitingForAnswer;
+            lock (m_StopLock)
+            {
+                m_StopRequested = true;
+                waitingForAnswer = m_WaitingForAnswer;
+            }
+            // returns when the run has ended, so that a start can follow at once; not while the run waits
+            // for the resolver's answer, which may have to come from this thread (the conflict dialog's)
+            if (Thread.CurrentThread != m_Worker && !waitingForAnswer)
             {
                 m_Worker.Join();
             }
@@ -306,8 +314,22 @@ namespace ThunderboltShareNative
             CoreConflictResolution resolution = ConflictResolutionMethod;
             if (resolution == CoreConflictResolution.Ask)
             {
+                lock (m_StopLock)
+                {
+                    if (m_StopRequested)
+                    {
+                        return CoreSyncResult.USER_CANCELED;
+                    }
+                    m_WaitingForAnswer = true;
+                }
                 resolution = ConflictResolver?.ResolveConflict(FolderItem(left), FolderItem(right), Folder(leftComputer, left), Folder(rightComputer, right))
                     ?? CoreConflictResolution.NothingOrUseLast;
+                m_WaitingForAnswer = false;
+                if (m_StopRequested)
+                {
+                    // stopped while the answer was awaited: the answer is not carried out
+                    return CoreSyncResult.USER_CANCELED;
+                }
             }
             if (resolution == CoreConflictResolution.NewestWins)
             {

@@ -21,6 +21,18 @@ public class SyncTests
     private static CoreSyncReport Sync(ThunderboltShareCore core, CoreSyncDirection direction, CoreConflictResolution resolution,
         ICoreConflictResolver resolver = null, string itemName = "Documents", TestProgress progress = null)
     {
+        progress ??= new TestProgress();
+        CoreSyncEngine engine = Start(core, direction, resolution, resolver, itemName, progress);
+        progress.Wait();
+        Assert.False(engine.IsSyncInProgress());
+        CoreSyncReport report = engine.GetSyncReport(true);
+        Assert.True(File.Exists(report.LogFileName));
+        return report;
+    }
+
+    private static CoreSyncEngine Start(ThunderboltShareCore core, CoreSyncDirection direction, CoreConflictResolution resolution,
+        ICoreConflictResolver resolver, string itemName, TestProgress progress)
+    {
         CoreSyncEngine engine = core.SyncEngine;
         if (!engine.HaveLoadedSyncSettings)
         {
@@ -37,14 +49,9 @@ public class SyncTests
         engine.VerifyFileIntegrity = core.VerifyFileIntegrity;
         engine.ConflictResolver = resolver;
 
-        progress ??= new TestProgress();
         engine.StopSync();
         Assert.True(engine.StartSync(progress));
-        progress.Wait();
-        Assert.False(engine.IsSyncInProgress());
-        CoreSyncReport report = engine.GetSyncReport(true);
-        Assert.True(File.Exists(report.LogFileName));
-        return report;
+        return engine;
     }
 
     [Fact]
@@ -181,22 +188,19 @@ public class SyncTests
     {
         using var pair = new LinkedPair();
         string local = pair.HomeA.UserFolder("Documents"), remote = pair.HomeB.UserFolder("Documents");
-        Write(local, "1.txt", "left", Older);
-        Write(remote, "1.txt", "right", Newer);
+        Write(local, "1.txt", "first");
         Write(local, "2.txt", "second run");
 
-        // the progress page's cancel while the run is in its conflict; the stop returns when the run has ended
-        var asked = new ManualResetEventSlim();
-        var resolver = new Resolver();
-        resolver.Answer = () =>
-        {
-            asked.Set();
-            Thread.Sleep(300);
-            return CoreConflictResolution.RightWins;
-        };
+        // the progress page's cancel while the run is between files; the stop returns when the run has ended
+        var reached = new ManualResetEventSlim();
         var first = new TestProgress();
-        Task<CoreSyncReport> firstRun = Task.Run(() => Sync(pair.A, CoreSyncDirection.SyncBoth, CoreConflictResolution.Ask, resolver, progress: first));
-        Assert.True(asked.Wait(TimeSpan.FromSeconds(15)));
+        first.OnStatus = _ =>
+        {
+            reached.Set();
+            Thread.Sleep(300);
+        };
+        Task<CoreSyncReport> firstRun = Task.Run(() => Sync(pair.A, CoreSyncDirection.SyncBoth, CoreConflictResolution.Ask, progress: first));
+        Assert.True(reached.Wait(TimeSpan.FromSeconds(15)));
         Assert.True(pair.A.SyncEngine.StopSync());
         Assert.True(first.Done.IsSet);
         Assert.Equal(CoreSyncResult.USER_CANCELED, (await firstRun).SyncResult);
@@ -207,6 +211,42 @@ public class SyncTests
         CoreSyncReport report = Sync(pair.A, CoreSyncDirection.SyncBoth, CoreConflictResolution.Ask);
         Assert.Equal(CoreSyncResult.FINISHED_SUCCESSFULLY, report.SyncResult);
         Assert.Equal("second run", File.ReadAllText(Path.Combine(remote, "2.txt")));
+    }
+
+    [Fact]
+    public async Task ClosingTheAppWhileTheConflictDialogIsOpenDoesNotWaitForIt()
+    {
+        using var pair = new LinkedPair();
+        string local = pair.HomeA.UserFolder("Documents"), remote = pair.HomeB.UserFolder("Documents");
+        Write(local, "x.txt", "left", Older);
+        Write(remote, "x.txt", "right", Newer);
+
+        // AppController.ResolveConflict: the worker waits until the UI thread has closed the dialog
+        var asked = new ManualResetEventSlim();
+        var answered = new ManualResetEventSlim();
+        var resolver = new Resolver();
+        resolver.Answer = () =>
+        {
+            asked.Set();
+            answered.Wait();
+            return CoreConflictResolution.RightWins;
+        };
+        var progress = new TestProgress();
+        Start(pair.A, CoreSyncDirection.SyncBoth, CoreConflictResolution.Ask, resolver, "Documents", progress);
+        Assert.True(asked.Wait(TimeSpan.FromSeconds(15)));
+
+        // App.MainWindow_Closed on the UI thread, which answers the dialog only once it is free again
+        Task closing = Task.Run(() =>
+        {
+            pair.A.Shutdown(true);
+            answered.Set();
+        });
+        bool returned = await Task.WhenAny(closing, Task.Delay(TimeSpan.FromSeconds(10))) == closing;
+        answered.Set();
+        Assert.True(returned, "Shutdown waited for the conflict answer");
+        progress.Wait();
+        Assert.False(progress.Succeeded);
+        Assert.Equal("left", File.ReadAllText(Path.Combine(local, "x.txt")));
     }
 
     [Fact]

@@ -143,12 +143,17 @@ public sealed class TestProgress : ICoreProgress
     public uint Ticks;
     public bool? Succeeded;
     public readonly List<string> Statuses = new();
+    public Action<string> OnStatus = _ => { };
 
     public void SetTotalTicks(uint totalTicks) => TotalTicks = totalTicks;
     public void TicksCompleted(uint totalTicksCompleted) => Ticks = totalTicksCompleted;
     public void TimeRemaining(double timeInSeconds) { }
     public void Log(string text) { }
-    public void StatusUpdate(string text) => Statuses.Add(text);
+    public void StatusUpdate(string text)
+    {
+        Statuses.Add(text);
+        OnStatus(text);
+    }
 
     public void Finished(bool succeeded)
     {
