@@ -55,9 +55,12 @@ public class AppTests
         using var home = new TestHome();
         ToolsViewModel tools = Tools(home);
         Assert.False(tools.RemoteDesktopTool || tools.DragDropTool || tools.SyncTool || tools.TransferTool || tools.ExtendedDisplayTool);
+        var changed = new List<string>();
+        tools.PropertyChanged += (s, e) => changed.Add(e.PropertyName);
 
         tools.IsConnectedAndLicensed = true;
         Assert.True(tools.RemoteDesktopTool && tools.DragDropTool && tools.SyncTool && tools.TransferTool && tools.ExtendedDisplayTool);
+        Assert.Contains(nameof(ToolsViewModel.ToolsLabels), changed);
         Assert.True(tools.RemoteDesktopShortcut && tools.DragDropShortcut && tools.ToolsMenuShortcut);
         Assert.False(tools.SyncShortcut);
         tools.IsAtToolsPage = true;
@@ -73,8 +76,10 @@ public class AppTests
         Assert.False(tools.RemoteDesktopTool || tools.DragDropTool || tools.SyncTool || tools.ExtendedDisplayTool || tools.ToolsLabels);
         Assert.True(tools.TransferTool);
         tools.IsAuthenticatedChannel = false;
+        changed.Clear();
         tools.IsExpress = true;
         Assert.False(tools.RemoteDesktopTool || tools.SyncTool);
+        Assert.Contains(nameof(ToolsViewModel.ToolsLabels), changed);
         Assert.True(tools.TransferTool);
         tools.IsExpress = false;
 
@@ -118,6 +123,15 @@ public class AppTests
         Assert.Null(navigation.GetGroupCurrentPage("SettingsPage"));
         Assert.False(navigation.NavigateToPageOrGroup(AppState.HomeGroupName));
         Assert.Null(navigation.GetCurrentGroupOrPageName());
+    }
+
+    [Fact]
+    public void PathChecksAndPatternsRefuseWhatTheyCannotTake()
+    {
+        Assert.True(UnixPathUtil.IsValidPath("/home/user/Documents"));
+        Assert.False(UnixPathUtil.IsValidPath("/home/user/.."));
+        Assert.True(global::Misc.StringPattern.MatchAndAllowNull("*.txt", "notes.txt"));
+        Assert.False(global::Misc.StringPattern.MatchAndAllowNull("notes^", "notes.txt"));
     }
 
     [Fact]

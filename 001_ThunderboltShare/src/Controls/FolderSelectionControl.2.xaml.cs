@@ -80,24 +80,31 @@ namespace ThunderboltShare.Controls
                 List<CoreDriveInfo> drives = m_FileSystem.GetDrives();
                 foreach (var drive in drives)
                 {
-                    if (m_DriveTypeMask.HasFlag(drive.DriveType))
+                    // a drive that cannot be read (e.g. a removable drive that is not ready) leaves out only itself
+                    try
                     {
-                        CoreVolumeInformation info = m_FileSystem.GetVolumeInformation_(drive.DriveRoot);
-                        var rootNode = new FileSystemItem
+                        if (m_DriveTypeMask.HasFlag(drive.DriveType))
                         {
-                            Name = FileDisplay.GetDriveDisplayName(drive, info),
-                            FullPath = drive.DriveRoot.ToUpper(),
-                            IsFolder = true,
-                            hIcon = FileDisplay.GetDriveHICON(drive),
-                        };
+                            CoreVolumeInformation info = m_FileSystem.GetVolumeInformation_(drive.DriveRoot);
+                            var rootNode = new FileSystemItem
+                            {
+                                Name = FileDisplay.GetDriveDisplayName(drive, info),
+                                FullPath = drive.DriveRoot.ToUpper(),
+                                IsFolder = true,
+                                hIcon = FileDisplay.GetDriveHICON(drive),
+                            };
 
-                        // Add temporary node so expander appears
-                        if (HasSubfolders(drive.DriveRoot))
-                        {
-                            rootNode.Children.Add(new FileSystemItem { Name = LoadingPlaceholder });
+                            // Add temporary node so expander appears
+                            if (HasSubfolders(drive.DriveRoot))
+                            {
+                                rootNode.Children.Add(new FileSystemItem { Name = LoadingPlaceholder });
+                            }
+
+                            RootItems.Add(rootNode);
                         }
-
-                        RootItems.Add(rootNode);
+                    }
+                    catch (Exception)
+                    {
                     }
                 }
             }

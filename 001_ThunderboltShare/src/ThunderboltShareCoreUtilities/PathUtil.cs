@@ -77,7 +77,7 @@ public static class PathUtil
         int delimiterIndex = path.LastIndexOfAny(new char[] { delimiter, delimiterHack });
         if (delimiterIndex == -1)
         {
-            return path;
+            return "";
         }
         return path.Substring(0, delimiterIndex);
     }

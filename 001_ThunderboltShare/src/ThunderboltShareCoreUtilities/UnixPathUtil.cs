@@ -19,7 +19,9 @@ public static class UnixPathUtil
         // prevent traversal & weird segments
         if (path.Contains("//")
             || path.Contains("/./")
-            || path.Contains("/../"))
+            || path.Contains("/../")
+            || path.EndsWith("/.")
+            || path.EndsWith("/.."))
         {
             return false;
         }

@@ -58,6 +58,7 @@ public partial class ToolsViewModel : ObservableObject
             OnPropertyChanged(nameof(SyncShortcut));
             OnPropertyChanged(nameof(TransferShortcut));
             OnPropertyChanged(nameof(ToolsMenuShortcut));
+            OnPropertyChanged(nameof(ScreenShareShortcut));
         }
     }
     #endregion
@@ -83,6 +84,8 @@ public partial class ToolsViewModel : ObservableObject
     [NotifyPropertyChangedFor(nameof(SyncShortcut))]
     [NotifyPropertyChangedFor(nameof(TransferShortcut))]
     [NotifyPropertyChangedFor(nameof(ToolsMenuShortcut))]
+    [NotifyPropertyChangedFor(nameof(ScreenShareShortcut))]
+    [NotifyPropertyChangedFor(nameof(ToolsLabels))]
     private bool isExpress;
 
     [ObservableProperty]
@@ -109,6 +112,8 @@ public partial class ToolsViewModel : ObservableObject
     [NotifyPropertyChangedFor(nameof(SyncShortcut))]
     [NotifyPropertyChangedFor(nameof(TransferShortcut))]
     [NotifyPropertyChangedFor(nameof(ToolsMenuShortcut))]
+    [NotifyPropertyChangedFor(nameof(ScreenShareShortcut))]
+    [NotifyPropertyChangedFor(nameof(ToolsLabels))]
     private bool isConnectedAndLicensed;
 
     [ObservableProperty]
@@ -122,6 +127,7 @@ public partial class ToolsViewModel : ObservableObject
     [NotifyPropertyChangedFor(nameof(SyncShortcut))]
     [NotifyPropertyChangedFor(nameof(TransferShortcut))]
     [NotifyPropertyChangedFor(nameof(ToolsMenuShortcut))]
+    [NotifyPropertyChangedFor(nameof(ScreenShareShortcut))]
     [NotifyPropertyChangedFor(nameof(ToolsLabels))]
     private bool isAuthenticatedChannel;
 

@@ -220,7 +220,8 @@ namespace ThunderboltShare.View
                                 break;
                         }
                     }
-                    if (contentDialogResult == ContentDialogResult.Secondary)
+                    // Secondary, or None when the box is dismissed (Escape)
+                    if (contentDialogResult != ContentDialogResult.Primary)
                     {
                         switch (buttons)
                         {
@@ -318,7 +319,8 @@ namespace ThunderboltShare.View
 							break;
 					}
 				}
-				if (result == ContentDialogResult.Secondary)
+				// Secondary, or None when the dialog is dismissed (Escape)
+				if (result != ContentDialogResult.Primary)
 				{
 					switch (buttons)
 					{

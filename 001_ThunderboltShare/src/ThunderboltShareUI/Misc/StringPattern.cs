@@ -108,6 +108,11 @@ namespace Misc
                 Literal = "";
             }
 
+            if (!IsValidPattern(Pattern))
+            {
+                return false;
+            }
+
             // call helper function to recursively match pattern
             return MatchHelper(Pattern, 0, Pattern.Length, Literal, 0,
                                Literal.Length, bIgnoreCase);

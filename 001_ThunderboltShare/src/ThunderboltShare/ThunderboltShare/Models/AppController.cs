@@ -164,9 +164,11 @@ namespace ThunderboltShare.Models
             m_LicensePageCheckTimer.Stop();
             m_LicenseStatusCheckTimer.Stop();
             m_DiagnosticsStatusTimer.Stop();
+            m_ObsPluginServerStatusCheckTimer.Stop();
             m_LicensePageCheckTimer.Tick -= OnLicensePageTimerTick;
             m_LicenseStatusCheckTimer.Tick -= OnLicenseStatusTimerTick;
             m_DiagnosticsStatusTimer.Tick -= OnDiagnosticsStatusTimerTick;
+            m_ObsPluginServerStatusCheckTimer.Tick -= OnObsPluginServerStatusTimerTick;
 
             CertificateManager certificateManager = new CertificateManager();
             certificateManager.RemoveSelfSignedCertificate(DefaultCertName);
@@ -547,13 +549,15 @@ namespace ThunderboltShare.Models
                             m_LastConflictAnswer = resolution;
                         }
                     }
-                    else if (result == DialogResult.Cancel)
+                    else
                     {
+                        // canceled, or the dialog could not be shown
                         resolution = CoreConflictResolution.Cancel;
                     }
                 }
                 catch (Exception)
                 {
+                    resolution = CoreConflictResolution.Cancel;
                 }
                 finally
                 {
@@ -607,6 +611,7 @@ namespace ThunderboltShare.Models
         {
             ResetConflictResolver(TransferDialogMode.Migration);
             m_AppState.ViewModel.MigrationProgressViewModel.Reset();
+            m_AppState.ViewModel.MigrationProgressViewModel.Finished -= MigrationProgressViewModel_Finished;
             m_AppState.ViewModel.MigrationProgressViewModel.Finished += MigrationProgressViewModel_Finished;
             m_CoreMigrationProgressHandler = new CoreProgressHandler(m_AppState.ViewModel.MigrationProgressViewModel, m_AppState.MainWindow.DispatcherQueue, m_AppState.MainWindow);
 
@@ -639,6 +644,7 @@ namespace ThunderboltShare.Models
 
             ResetConflictResolver(TransferDialogMode.Migration);
             m_AppState.ViewModel.MigrationProgressViewModel.Reset();
+            m_AppState.ViewModel.MigrationProgressViewModel.Finished -= MigrationProgressViewModel_Finished;
             m_AppState.ViewModel.MigrationProgressViewModel.Finished += MigrationProgressViewModel_Finished;
             m_CoreMigrationProgressHandler = new CoreProgressHandler(m_AppState.ViewModel.MigrationProgressViewModel, m_AppState.MainWindow.DispatcherQueue, m_AppState.MainWindow);
             if (m_AppState.Core.SetReconnectScenario(CoreReconnectScenario.MigrationServer))
@@ -697,6 +703,7 @@ namespace ThunderboltShare.Models
         public bool StartMigrationScan()
         {
             m_AppState.ViewModel.MigrationScanViewModel.Reset();
+            m_AppState.ViewModel.MigrationScanViewModel.Finished -= MigrationScanProgressViewModel_Finished;
             m_AppState.ViewModel.MigrationScanViewModel.Finished += MigrationScanProgressViewModel_Finished;
             m_CoreMigrationScanProgressHandler = new CoreProgressHandler(m_AppState.ViewModel.MigrationScanViewModel, m_AppState.MainWindow.DispatcherQueue, m_AppState.MainWindow);
             m_AppState.Core.MigrationEngine.StopScan();
