@@ -182,7 +182,7 @@ public class JoinTests
     [Fact]
     public void EveryNavigationItemReachesAPageOrAnAction()
     {
-        var window = System.Xml.Linq.XDocument.Load(Path.Combine(s_Source, "Views", "MainWindow.xaml"));
+        var window = System.Xml.Linq.XDocument.Load(Path.Combine(s_Source, "ThunderboltShare", "Views", "MainWindow.xaml"));
         List<string> tags = window.Descendants().Select(e => (string)e.Attribute("Tag")).Where(t => t != null).ToList();
         var pages = typeof(App).Assembly.GetTypes().Select(t => t.GetField("PageName")?.GetValue(null) as string).Where(n => n != null);
         var actions = typeof(App).GetFields().Where(f => f.IsLiteral && (f.Name.StartsWith("Shortcut_") || f.Name.StartsWith("Special_"))).Select(f => (string)f.GetValue(null));
