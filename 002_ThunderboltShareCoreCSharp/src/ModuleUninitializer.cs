@@ -5,7 +5,7 @@ using System.Runtime.ConstrainedExecution;
 using System.Security;
 using System.Threading;
 
-namespace b;
+namespace CrtImplementationDetails;
 
 /// <summary>
 ///     Runs the registered module uninitializer handlers when the app domain unloads or the process exits.
@@ -31,18 +31,18 @@ internal class ModuleUninitializer : Stack
 	[SecuritySafeCritical]
 	internal void AddHandler(EventHandler handler)
 	{
-		bool flag = false;
+		bool lockTaken = false;
 		RuntimeHelpers.PrepareConstrainedRegions();
 		try
 		{
 			RuntimeHelpers.PrepareConstrainedRegions();
-			Monitor.Enter(@lock, ref flag);
+			Monitor.Enter(@lock, ref lockTaken);
 			RuntimeHelpers.PrepareDelegate(handler);
 			Push(handler);
 		}
 		finally
 		{
-			if (flag)
+			if (lockTaken)
 			{
 				Monitor.Exit(@lock);
 			}
@@ -65,9 +65,8 @@ internal class ModuleUninitializer : Stack
 	[SecuritySafeCritical]
 	private ModuleUninitializer()
 	{
-		EventHandler eventHandler = SingletonDomainUnload;
-		AppDomain.CurrentDomain.DomainUnload += eventHandler;
-		AppDomain.CurrentDomain.ProcessExit += eventHandler;
+		AppDomain.CurrentDomain.DomainUnload += SingletonDomainUnload;
+		AppDomain.CurrentDomain.ProcessExit += SingletonDomainUnload;
 	}
 
 	/// <summary>
@@ -77,20 +76,20 @@ internal class ModuleUninitializer : Stack
 	[SecurityCritical]
 	private void SingletonDomainUnload(object source, EventArgs arguments)
 	{
-		bool flag = false;
+		bool lockTaken = false;
 		RuntimeHelpers.PrepareConstrainedRegions();
 		try
 		{
 			RuntimeHelpers.PrepareConstrainedRegions();
-			Monitor.Enter(@lock, ref flag);
-			foreach (object obj in this)
+			Monitor.Enter(@lock, ref lockTaken);
+			foreach (EventHandler handler in this)
 			{
-				((EventHandler)obj).Invoke(source, arguments);
+				handler(source, arguments);
 			}
 		}
 		finally
 		{
-			if (flag)
+			if (lockTaken)
 			{
 				Monitor.Exit(@lock);
 			}

@@ -1,7 +1,7 @@
 using System;
 using System.Runtime.Serialization;
 
-namespace b;
+namespace CrtImplementationDetails;
 
 /// <summary>
 ///     Exception that is thrown when a module (assembly) fails to load due to a failure to run Module Initializers (of any kind).

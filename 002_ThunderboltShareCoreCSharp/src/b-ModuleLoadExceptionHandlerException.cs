@@ -2,7 +2,7 @@ using System;
 using System.Runtime.Serialization;
 using System.Security;
 
-namespace b;
+namespace CrtImplementationDetails;
 
 /// <summary>
 ///     Exception that is thrown when a fatal error occurs while executing a C++ module initialization failure handler.
@@ -24,9 +24,7 @@ internal class ModuleLoadExceptionHandlerException : ModuleLoadException
 	/// <param name="context"> The streaming context. </param>
 	protected ModuleLoadExceptionHandlerException(SerializationInfo info, StreamingContext context) : base(info, context)
 	{
-		string text = "NestedException";
-		Type typeFromHandle = typeof(Exception);
-		NestedException = (Exception)info.GetValue(text, typeFromHandle);
+		NestedException = (Exception)info.GetValue("NestedException", typeof(Exception));
 		GC.KeepAlive(this);
 	}
 
@@ -62,30 +60,9 @@ internal class ModuleLoadExceptionHandlerException : ModuleLoadException
 	/// <returns>A string representation of the current exception.</returns>
 	public override string ToString()
 	{
-		string text;
-		if (InnerException != null)
-		{
-			text = InnerException.ToString();
-		}
-		else
-		{
-			text = string.Empty;
-		}
-		string text2;
-		if (NestedException != null)
-		{
-			text2 = NestedException.ToString();
-		}
-		else
-		{
-			text2 = string.Empty;
-		}
-		object[] array = new object[4];
-		array[0] = GetType();
-		array[1] = Message ?? string.Empty;
-		array[2] = text ?? string.Empty;
-		array[3] = text2 ?? string.Empty;
-		string result = string.Format(formatString, array);
+		string inner = InnerException?.ToString() ?? string.Empty;
+		string nested = NestedException?.ToString() ?? string.Empty;
+		string result = string.Format(formatString, GetType(), Message ?? string.Empty, inner, nested);
 		GC.KeepAlive(this);
 		return result;
 	}
@@ -106,10 +83,7 @@ internal class ModuleLoadExceptionHandlerException : ModuleLoadException
 	public override void GetObjectData(SerializationInfo info, StreamingContext context)
 	{
 		base.GetObjectData(info, context);
-		string text = "NestedException";
-		Type typeFromHandle = typeof(Exception);
-		Exception nestedException = NestedException;
-		info.AddValue(text, nestedException, typeFromHandle);
+		info.AddValue("NestedException", NestedException, typeof(Exception));
 		GC.KeepAlive(this);
 	}
 }

@@ -15,7 +15,7 @@ internal struct NativeValue32
 	{
 		if (target != null)
 		{
-			Module1.eqs(target, source);
+			Module1.AssignValue(target, source);
 		}
 	}
 }

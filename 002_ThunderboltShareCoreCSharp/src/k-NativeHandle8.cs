@@ -5,13 +5,13 @@ namespace ATL;
 
 [StructLayout(LayoutKind.Sequential, Size = 8)]
 [NativeCppClass]
-internal struct NativeHandle8
+internal struct CHandle
 {
 	private long _data;
 
 	[SpecialName]
-	public static unsafe void Release(NativeHandle8* handle)
+	public static unsafe void Release(CHandle* handle)
 	{
-		Module1.gdf(handle);
+		Module1.ReleaseHandle(handle);
 	}
 }

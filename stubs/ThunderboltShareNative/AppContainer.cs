@@ -190,7 +190,7 @@ namespace ThunderboltShareNative
         }
 
         // Returns a handle that owns the mutex named after the home folder, or null when another instance runs
-        public unsafe ATL.NativeHandle8* AcquireAppMutex(bool waitForMutex)
+        public unsafe ATL.CHandle* AcquireAppMutex(bool waitForMutex)
         {
             string name = "ThunderboltShare_" + Convert.ToHexString(SHA256.HashData(Encoding.UTF8.GetBytes(Home.ToLowerInvariant()))).Substring(0, 16);
             var mutex = new Mutex(true, name, out bool createdNew);
@@ -211,7 +211,7 @@ namespace ThunderboltShareNative
                 mutex.Dispose();
                 return null;
             }
-            var handle = (ATL.NativeHandle8*)System.Runtime.InteropServices.NativeMemory.AllocZeroed(8);
+            var handle = (ATL.CHandle*)System.Runtime.InteropServices.NativeMemory.AllocZeroed(8);
             *(nint*)handle = System.Runtime.InteropServices.GCHandle.ToIntPtr(System.Runtime.InteropServices.GCHandle.Alloc(new AppMutex { Mutex = mutex }));
             return handle;
         }

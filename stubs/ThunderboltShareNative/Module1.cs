@@ -128,8 +128,8 @@ namespace ThunderboltShareNative
 
 internal static unsafe class Module1
 {
-    // ShowReleaseNotes: the update feed (AppCast) is not rebuilt; the notes installed beside the program are shown
-    public static int gfb(int show)
+    // the update feed (AppCast) is not rebuilt; the notes installed beside the program are shown
+    public static int ShowReleaseNotes(int show)
     {
         string notes = Path.Combine(AppContext.BaseDirectory, "ReleaseNotes.html");
         if (!File.Exists(notes))
@@ -143,8 +143,8 @@ internal static unsafe class Module1
         return 1;
     }
 
-    // HandlePostUpdate: records the version that now runs, returns 1 when it changed
-    public static int gfa()
+    // records the version that now runs, returns 1 when it changed
+    public static int HandlePostUpdate()
     {
         string home = EngineHome.Current;
         string previous = EngineHome.Read(home).LastVersion;
@@ -158,7 +158,7 @@ internal static unsafe class Module1
     }
 
     // std::string assignment
-    public static void eqs(std.NativeValue32* target, std.NativeValue32* source)
+    public static void AssignValue(std.NativeValue32* target, std.NativeValue32* source)
     {
         if (source == null)
         {
@@ -169,7 +169,7 @@ internal static unsafe class Module1
     }
 
     // ATL handle release: the handle holds a GCHandle to the managed object it owns
-    public static void gdf(ATL.NativeHandle8* handle)
+    public static void ReleaseHandle(ATL.CHandle* handle)
     {
         nint value = *(nint*)handle;
         if (value != 0)
@@ -182,7 +182,7 @@ internal static unsafe class Module1
     }
 
     // Base::String destructor: frees the character buffer it points to
-    public static void fxw(Base.String* self)
+    public static void DestroyString(Base.String* self)
     {
         void* buffer = *(void**)self;
         if (buffer != null)

@@ -158,7 +158,7 @@ namespace Base
     }
 
     // drive-migration task
-    internal unsafe struct SizedRecord077
+    internal unsafe struct NativeDriveMigrationTask
     {
         private nint m_Handle;
 
@@ -166,7 +166,7 @@ namespace Base
     }
 
     // folder filter
-    internal unsafe struct SizedRecord084
+    internal unsafe struct NativeFolderFilter
     {
         private nint m_Handle;
 
@@ -174,7 +174,7 @@ namespace Base
     }
 
     // folder-migration task
-    internal unsafe struct SizedRecord087
+    internal unsafe struct NativeFolderMigrationTask
     {
         private nint m_Handle;
 
@@ -182,7 +182,7 @@ namespace Base
     }
 
     // file system of one computer
-    internal unsafe struct SizedRecord103
+    internal unsafe struct NativeFileSystem
     {
         private nint m_Handle;
 

@@ -167,7 +167,7 @@ namespace ThunderboltShare
     ////
     public unsafe partial class CoreFolderFilter : IDisposable
     {        
-        private Base.SizedRecord084* m_FolderFilter;
+        private Base.NativeFolderFilter* m_FolderFilter;
 
 
         protected virtual void Dispose(bool disposing)
@@ -190,7 +190,7 @@ namespace ThunderboltShare
 
     public unsafe partial class CoreFileSystem : ICoreFileSystem, IDisposable
     {
-        private Base.SizedRecord103* m_FileSystem;
+        private Base.NativeFileSystem* m_FileSystem;
 
 
         protected virtual void Dispose(bool disposing)
@@ -464,7 +464,7 @@ namespace ThunderboltShare
     ////
     public unsafe partial class CoreDriveMigrationTask : IDisposable
     {
-        internal Base.SizedRecord077* m_DriveMigrationTask;
+        internal Base.NativeDriveMigrationTask* m_DriveMigrationTask;
 
 
         protected virtual void Dispose(bool disposing)
@@ -490,7 +490,7 @@ namespace ThunderboltShare
     ////
     public unsafe partial class CoreFolderMigrationTask : IDisposable
     {
-        internal Base.SizedRecord087* m_FolderMigrationTask;
+        internal Base.NativeFolderMigrationTask* m_FolderMigrationTask;
 
 
         protected virtual void Dispose(bool disposing)

@@ -39,7 +39,7 @@ namespace ThunderboltShare
     ////
     public unsafe partial class CoreFolderFilter
     {
-        internal CoreFolderFilter(Base.SizedRecord084* folderFilter)
+        internal CoreFolderFilter(Base.NativeFolderFilter* folderFilter)
         {
             m_FolderFilter = folderFilter;
         }
@@ -65,7 +65,7 @@ namespace ThunderboltShare
     ////
     public unsafe partial class CoreFileSystem
     {
-        internal CoreFileSystem(Base.SizedRecord103* fileSystem)
+        internal CoreFileSystem(Base.NativeFileSystem* fileSystem)
         {
             m_FileSystem = fileSystem;
         }
@@ -82,7 +82,7 @@ namespace ThunderboltShare
 
         public CoreFolderFilter GetFolderFilter(CoreFolderFilterType filterType)
         {
-            return new CoreFolderFilter(NativeObject.Create<Base.SizedRecord084>(m_FileSystem->Impl.GetFolderFilter(filterType)));
+            return new CoreFolderFilter(NativeObject.Create<Base.NativeFolderFilter>(m_FileSystem->Impl.GetFolderFilter(filterType)));
         }
 
 
@@ -204,7 +204,7 @@ namespace ThunderboltShare
     ////
     public unsafe partial class CoreDriveMigrationTask
     {
-        internal CoreDriveMigrationTask(Base.SizedRecord077* driveMigrationTask)
+        internal CoreDriveMigrationTask(Base.NativeDriveMigrationTask* driveMigrationTask)
         {
             m_DriveMigrationTask = driveMigrationTask;
         }
@@ -217,7 +217,7 @@ namespace ThunderboltShare
             {
                 return null;
             }
-            return new CoreDriveMigrationTask(NativeObject.Create<Base.SizedRecord077>(task));
+            return new CoreDriveMigrationTask(NativeObject.Create<Base.NativeDriveMigrationTask>(task));
         }
 
 
@@ -240,7 +240,7 @@ namespace ThunderboltShare
     ////
     public unsafe partial class CoreFolderMigrationTask
     {
-        internal CoreFolderMigrationTask(Base.SizedRecord087* folderMigrationTask)
+        internal CoreFolderMigrationTask(Base.NativeFolderMigrationTask* folderMigrationTask)
         {
             m_FolderMigrationTask = folderMigrationTask;
         }
@@ -253,7 +253,7 @@ namespace ThunderboltShare
             {
                 return null;
             }
-            return new CoreFolderMigrationTask(NativeObject.Create<Base.SizedRecord087>(task));
+            return new CoreFolderMigrationTask(NativeObject.Create<Base.NativeFolderMigrationTask>(task));
         }
 
 

@@ -31,7 +31,7 @@ public unsafe partial class ThunderboltShareCore
         }
 
         CThunderboltShareMfcAppContainer* pAppContainer = CThunderboltShareMfcAppContainer.Create(EngineHome.Current);
-        ATL.NativeHandle8* hAppMutex = pAppContainer->Impl.AcquireAppMutex(waitForMutex);
+        ATL.CHandle* hAppMutex = pAppContainer->Impl.AcquireAppMutex(waitForMutex);
         if (hAppMutex == null)
         {
             LogError("Another instance is already running on " + pAppContainer->Impl.Home);
@@ -56,8 +56,8 @@ public unsafe partial class ThunderboltShareCore
 
         m_SyncEngine = new CoreSyncEngine(NativeObject.Create<PCSyncLib.CSyncEngine>(App.SyncEngine));
         m_MigrationEngine = new CoreMigrationEngine(NativeObject.Create<PCSyncLib.CMigrationEngine>(App.MigrationEngine));
-        m_LocalFileSystem = new CoreFileSystem(NativeObject.Create<Base.SizedRecord103>(App.LocalFileSystem));
-        m_RemoteFileSystem = new CoreFileSystem(NativeObject.Create<Base.SizedRecord103>(App.RemoteFileSystem));
+        m_LocalFileSystem = new CoreFileSystem(NativeObject.Create<Base.NativeFileSystem>(App.LocalFileSystem));
+        m_RemoteFileSystem = new CoreFileSystem(NativeObject.Create<Base.NativeFileSystem>(App.RemoteFileSystem));
 
         // the native engine calls back into the wrapper from HandleIdleProcessing
         App.Sink = new NativeEventSink
@@ -100,7 +100,7 @@ public unsafe partial class ThunderboltShareCore
         Transports.CWinsockInitializer.Destroy(m_pWinsockInitializer);
         m_pWinsockInitializer = null;
 
-        ATL.NativeHandle8.Release((ATL.NativeHandle8*)m_hAppMutex);
+        ATL.CHandle.Release((ATL.CHandle*)m_hAppMutex);
         NativeMemory.Free(m_hAppMutex);
         m_hAppMutex = null;
 

@@ -58,9 +58,9 @@ public unsafe partial class ThunderboltShareCore : IDisposable
         }
     }
 
-    protected void raise_NetworkInterfaceUpdated(uint value0)
+    protected void raise_NetworkInterfaceUpdated(uint totalWaitTimeMs)
     {
-        m_NetworkInterfaceUpdatedHandler?.Invoke(value0);
+        m_NetworkInterfaceUpdatedHandler?.Invoke(totalWaitTimeMs);
     }
 
     public void RaiseNetworkInterfaceUpdated(uint totalWaitTimeMs)
@@ -114,9 +114,9 @@ public unsafe partial class ThunderboltShareCore : IDisposable
         }
     }
 
-    protected void raise_ConnectionStatusChanged([MarshalAs(UnmanagedType.U1)] bool value0, [MarshalAs(UnmanagedType.U1)] bool value1, ConnectionSubstatus value2)
+    protected void raise_ConnectionStatusChanged([MarshalAs(UnmanagedType.U1)] bool connected, [MarshalAs(UnmanagedType.U1)] bool isAuthenticatedChannel, ConnectionSubstatus subStatus)
     {
-        m_ConnectionStatusChangedHandler?.Invoke(value0, value1, value2);
+        m_ConnectionStatusChangedHandler?.Invoke(connected, isAuthenticatedChannel, subStatus);
     }
 
     public event RemotelyCanceledEventHandler RemotelyCanceled
@@ -150,17 +150,7 @@ public unsafe partial class ThunderboltShareCore : IDisposable
         [return: MarshalAs(UnmanagedType.U1)]
         get
         {
-            byte flag;
-            if (m_bInitialized != 0)
-            {
-                flag = 1;
-            }
-            else
-            {
-                flag = 0;
-            }
-            byte value = flag;
-            return (byte)value != 0;
+            return m_bInitialized != 0;
         }
     }
 
@@ -181,11 +171,11 @@ public unsafe partial class ThunderboltShareCore : IDisposable
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
-    protected bool raise_ControlVirtualMonitorWindow([MarshalAs(UnmanagedType.U1)] bool value0)
+    protected bool raise_ControlVirtualMonitorWindow([MarshalAs(UnmanagedType.U1)] bool start)
     {
         if (m_ControlVirtualMonitorWindowHandler != null)
         {
-            bool result = m_ControlVirtualMonitorWindowHandler(value0);
+            bool result = m_ControlVirtualMonitorWindowHandler(start);
             GC.KeepAlive(this);
             return result;
         }
@@ -230,9 +220,9 @@ public unsafe partial class ThunderboltShareCore : IDisposable
         }
     }
 
-    protected void raise_TransferInProgress([MarshalAs(UnmanagedType.U1)] bool value0, TransferInProgressStatus value1, TransferInProgressStatus value2)
+    protected void raise_TransferInProgress([MarshalAs(UnmanagedType.U1)] bool canceled, TransferInProgressStatus oldStatus, TransferInProgressStatus newStatus)
     {
-        m_TransferInProgressHandler?.Invoke(value0, value1, value2);
+        m_TransferInProgressHandler?.Invoke(canceled, oldStatus, newStatus);
     }
 
     public void RaiseTransferInProgress([MarshalAs(UnmanagedType.U1)] bool canceled, TransferInProgressStatus oldStatus, TransferInProgressStatus newStatus)
@@ -297,33 +287,13 @@ public unsafe partial class ThunderboltShareCore : IDisposable
     [return: MarshalAs(UnmanagedType.U1)]
     public static bool ShowReleaseNotes()
     {
-        byte flag;
-        if (Module1.gfb(1) != 0)
-        {
-            flag = 1;
-        }
-        else
-        {
-            flag = 0;
-        }
-        byte value = flag;
-        return (byte)value != 0;
+        return Module1.ShowReleaseNotes(1) != 0;
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
     public static bool HandlePostUpdate()
     {
-        byte flag;
-        if (Module1.gfa() != 0)
-        {
-            flag = 1;
-        }
-        else
-        {
-            flag = 0;
-        }
-        byte value = flag;
-        return (byte)value != 0;
+        return Module1.HandlePostUpdate() != 0;
     }
 
     [return: MarshalAs(UnmanagedType.U1)]

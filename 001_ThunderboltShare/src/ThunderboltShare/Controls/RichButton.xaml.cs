@@ -62,7 +62,7 @@ namespace ThunderboltShare.Controls
 
         public object Source
         {
-            get => (object)GetValue(SourceProperty);
+            get => GetValue(SourceProperty);
             set => SetValue(SourceProperty, value);
         }
 

@@ -57,13 +57,13 @@ namespace ThunderboltShare.View
 		// Reads [dialogname]_Text += "..." and [dialogname]_Title += "..." from .resw files
 		public async Task<DialogResult> ShowMessageBoxUID(string messageUID, DialogIcon icon = DialogIcon.Warning, DialogButtons buttons = DialogButtons.Ok)
         {
-            var qresourceLoader = new ResourceLoader();
+            var resourceLoader = new ResourceLoader();
             var text = "";
             var title = "";
 
             try
             {
-                text = qresourceLoader.GetString(messageUID + "_Text");
+                text = resourceLoader.GetString(messageUID + "_Text");
                 if(string.IsNullOrWhiteSpace(text))
                 {
                     text = "";
@@ -75,7 +75,7 @@ namespace ThunderboltShare.View
             }
             try
             {
-                title = qresourceLoader.GetString(messageUID + "_Title");
+                title = resourceLoader.GetString(messageUID + "_Title");
                 if (string.IsNullOrWhiteSpace(title))
                 {
                     title = "";
@@ -92,10 +92,10 @@ namespace ThunderboltShare.View
         private string LoadGenericTitle(DialogIcon icon)
         {
             var title = AppState.Main.Brand.Name;
-            var qresourceLoader = new ResourceLoader();
+            var resourceLoader = new ResourceLoader();
             try
             {
-                title = qresourceLoader.GetString(icon.ToString() + "_Title");
+                title = resourceLoader.GetString(icon.ToString() + "_Title");
                 if (string.IsNullOrWhiteSpace(title))
                 {
                     title = AppState.Main.Brand.Name;

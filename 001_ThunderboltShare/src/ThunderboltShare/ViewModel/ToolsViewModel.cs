@@ -32,10 +32,10 @@ public partial class ToolsViewModel : ObservableObject
         TransferInProgress.PropertyChanged += TransferInProgress_PropertyChanged;
 
         ObsPluginServer = obsPluginServer;
-        ObsPluginServer.PropertyChanged += ObsPluginServer_PropertyChanged1;
+        ObsPluginServer.PropertyChanged += ObsPluginServer_PropertyChanged;
     }
 
-    private void ObsPluginServer_PropertyChanged1(object? sender, PropertyChangedEventArgs e)
+    private void ObsPluginServer_PropertyChanged(object? sender, PropertyChangedEventArgs e)
     {
         if (e.PropertyName == nameof(ObsPluginServerViewModel.Active))
         {
