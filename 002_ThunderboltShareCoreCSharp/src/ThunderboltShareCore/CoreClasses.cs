@@ -117,11 +117,6 @@ namespace ThunderboltShare
 
         public CoreFileSystemInfo(CoreOperatingSystemType osType, string pathSeparator, string invalidFileNameChars, uint flags)
         {
-            m_OSType = CoreOperatingSystemType.None;
-            m_PathSeparator = "\\";
-            m_InvalidFileNameChars = "\\/:*?\"<>|";
-            m_Flags = 0;
-
             m_OSType = osType;
             m_PathSeparator = pathSeparator;
             m_InvalidFileNameChars = invalidFileNameChars;
@@ -324,19 +319,14 @@ namespace ThunderboltShare
             {
                 if (m_FolderItemType == CoreFolderItemType.File)
                 {
-                    string result = m_FileInfo.Name;
-                    GC.KeepAlive(this);
-                    return result;
+                    return m_FileInfo.Name;
                 }
 
                 if (m_FolderItemType == CoreFolderItemType.Directory)
                 {
-                    string result = m_Folder.DirName;
-                    GC.KeepAlive(this);
-                    return result;
+                    return m_Folder.DirName;
                 }
 
-                GC.KeepAlive(this);
                 return "";
             }
         }

@@ -256,7 +256,7 @@ public unsafe partial class ThunderboltShareCore : IDisposable
         m_UpdateAvailableHandler?.Invoke();
     }
 
-    public string Version => "1.2.137.242";
+    public string Version => AppVersion;
 
     public CoreGroupPolicySettings GroupPolicySettings => m_GroupPolicySettings;
 
