@@ -211,7 +211,7 @@ namespace ThunderboltShareNative
                 mutex.Dispose();
                 return null;
             }
-            var handle = (ATL.CHandle*)System.Runtime.InteropServices.NativeMemory.AllocZeroed(8);
+            var handle = (ATL.CHandle*)System.Runtime.InteropServices.NativeMemory.AllocZeroed((nuint)sizeof(ATL.CHandle));
             *(nint*)handle = System.Runtime.InteropServices.GCHandle.ToIntPtr(System.Runtime.InteropServices.GCHandle.Alloc(new AppMutex { Mutex = mutex }));
             return handle;
         }
