@@ -110,7 +110,7 @@ namespace ThunderboltShareNative
             }
             catch (System.ComponentModel.Win32Exception ex)
             {
-                Module1.LogError("Cannot open the logs folder " + logs + ": " + ex.Message);
+                NativeModule.LogError("Cannot open the logs folder " + logs + ": " + ex.Message);
             }
         }
 
@@ -357,7 +357,7 @@ namespace ThunderboltShareNative
             channel.SendControl(reply);
             if (reply == "AUTHFAIL")
             {
-                Module1.LogInfo("Network channel: the other computer's passcode does not match");
+                NativeModule.LogInfo("Network channel: the other computer's passcode does not match");
                 Post(s => s.ConnectionStatusChanged(true, true, ConnectionSubstatus.PendingAuthError));
             }
             else
@@ -388,7 +388,7 @@ namespace ThunderboltShareNative
             }
             ConnectionSubstatus status = versionOrder != 0 ? ConnectionSubstatus.UpdateRequired
                 : (IsEitherComputerLicensed() ? ConnectionSubstatus.Connected : ConnectionSubstatus.Unlicensed);
-            Module1.LogInfo(string.Format("{0} up with {1} (version {2}): {3}", channel.IsNetwork ? "Network channel" : "Thunderbolt link",
+            NativeModule.LogInfo(string.Format("{0} up with {1} (version {2}): {3}", channel.IsNetwork ? "Network channel" : "Thunderbolt link",
                 channel.Peer.ComputerName, channel.Peer.Version, status));
             Post(s => s.ConnectionStatusChanged(true, channel.IsNetwork, status));
         }
@@ -412,14 +412,14 @@ namespace ThunderboltShareNative
 
         internal void OnHandshakeFailed(LinkChannel channel)
         {
-            Module1.LogError("The other computer did not answer the handshake");
+            NativeModule.LogError("The other computer did not answer the handshake");
             Post(s => s.ConnectionStatusChanged(true, channel.IsNetwork, ConnectionSubstatus.RemoteSideIsBad));
         }
 
         // Returns whether the channel keeps waiting for the other computer
         internal bool OnChannelDropped(LinkChannel channel)
         {
-            Module1.LogInfo((channel.IsNetwork ? "Network channel" : "Thunderbolt link") + " dropped");
+            NativeModule.LogInfo((channel.IsNetwork ? "Network channel" : "Thunderbolt link") + " dropped");
             m_RemoteWizardStatus = TransferInProgressStatus.eIdle;
             m_LinkDroppedAt = Environment.TickCount64;
             if (channel.IsNetwork)
@@ -511,7 +511,7 @@ namespace ThunderboltShareNative
                     Post(s => s.ControlVirtualMonitorWindow(false));
                     break;
                 default:
-                    Module1.LogError("Unknown message from the other computer: " + command);
+                    NativeModule.LogError("Unknown message from the other computer: " + command);
                     break;
             }
         }
@@ -570,7 +570,7 @@ namespace ThunderboltShareNative
         // The installer is not rebuilt: the request is logged for it
         public void StartUpdate()
         {
-            Module1.LogInfo("Update requested from version " + ThunderboltShareCore.AppVersion);
+            NativeModule.LogInfo("Update requested from version " + ThunderboltShareCore.AppVersion);
         }
 
         public static int CompareVersions(string a, string b)
@@ -611,7 +611,7 @@ namespace ThunderboltShareNative
             {
                 return CoreResult.DeviceNotConnected;
             }
-            Module1.LogInfo("Drag and drop window opened");
+            NativeModule.LogInfo("Drag and drop window opened");
             return CoreResult.OK;
         }
 
@@ -624,7 +624,7 @@ namespace ThunderboltShareNative
             {
                 return CoreResult.DeviceNotConnected;
             }
-            Module1.LogInfo("Extended display started: " + mode);
+            NativeModule.LogInfo("Extended display started: " + mode);
             m_ExtendedDisplayActive = true;
             return CoreResult.OK;
         }
@@ -641,13 +641,13 @@ namespace ThunderboltShareNative
         public void UninstallVirtualDisplayDriver()
         {
             m_ExtendedDisplayActive = false;
-            Module1.LogInfo("Virtual display driver uninstalled");
+            NativeModule.LogInfo("Virtual display driver uninstalled");
         }
 
         // The notification service is not rebuilt: the toast is logged
         public void SendToastNotification(ToastEventType eventType)
         {
-            Module1.LogInfo("Toast notification: " + eventType);
+            NativeModule.LogInfo("Toast notification: " + eventType);
         }
 
         // ============ diagnostics ============
@@ -726,7 +726,7 @@ namespace ThunderboltShareNative
             }
             catch (SocketException ex)
             {
-                Module1.LogError("OBS plug-in server cannot listen: " + ex.Message);
+                NativeModule.LogError("OBS plug-in server cannot listen: " + ex.Message);
                 return false;
             }
         }

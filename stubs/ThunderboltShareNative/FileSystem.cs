@@ -79,7 +79,7 @@ namespace ThunderboltShareNative
             }
             catch (Exception ex) when (ex is IOException || ex is UnauthorizedAccessException)
             {
-                Module1.LogError("Cannot list the folders of " + path + ": " + ex.Message);
+                NativeModule.LogError("Cannot list the folders of " + path + ": " + ex.Message);
             }
             return folders;
         }

@@ -257,7 +257,7 @@ namespace ThunderboltShareNative
             {
                 if (!m_Stop)
                 {
-                    Module1.LogError(string.Format("{0} cannot use port {1}: {2}", m_Thread.Name, m_LocalPort, ex.Message));
+                    NativeModule.LogError(string.Format("{0} cannot use port {1}: {2}", m_Thread.Name, m_LocalPort, ex.Message));
                 }
             }
             return null;

@@ -12,6 +12,6 @@ internal struct CHandle
 	[SpecialName]
 	public static unsafe void Release(CHandle* handle)
 	{
-		Module1.ReleaseHandle(handle);
+		NativeModule.ReleaseHandle(handle);
 	}
 }

@@ -11,7 +11,7 @@ namespace Base
 
         public static void DestroyNative(String* self)
         {
-            Module1.DestroyString(self);
+            NativeModule.DestroyString(self);
         }
     }
 }

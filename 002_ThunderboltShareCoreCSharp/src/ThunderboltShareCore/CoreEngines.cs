@@ -21,7 +21,7 @@ namespace ThunderboltShare
         internal Base.NativeUiNode* NativeNode { get { return m_pUiNode; } }
 
         public string Name { get { return m_pUiNode->Impl.Name; } }
-        public nint Icon { get { return Module1.GetSystemIcon(m_pUiNode->Impl.Icon); } }
+        public nint Icon { get { return NativeModule.GetSystemIcon(m_pUiNode->Impl.Icon); } }
         public bool? IsChecked { get { return m_pUiNode->Impl.IsChecked; } set { m_pUiNode->Impl.IsChecked = value; } }
 
 

@@ -126,52 +126,52 @@ public unsafe partial class ThunderboltShareCore
 
     public static void LogInfo(string message)
     {
-        Module1.LogInfo(message);
+        NativeModule.LogInfo(message);
     }
 
     public static void LogError(string message)
     {
-        Module1.LogError(message);
+        NativeModule.LogError(message);
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
     public static bool ReportEventImmediately(CoreMetricsEventCode eventCode, string paramXml)
     {
-        return Module1.ReportEvent(eventCode, paramXml);
+        return NativeModule.ReportEvent(eventCode, paramXml);
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
     public static bool Report_Event(CoreMetricsEventCode eventCode, string paramXml)
     {
-        return Module1.ReportEvent(eventCode, paramXml);
+        return NativeModule.ReportEvent(eventCode, paramXml);
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
     public static bool ReportEventOnce(CoreMetricsEventCode eventCode, string paramXml)
     {
-        return Module1.ReportEventOnce(eventCode, paramXml);
+        return NativeModule.ReportEventOnce(eventCode, paramXml);
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
     public static bool DetectSystemAndDevices(string exportPath)
     {
-        return Module1.DetectSystemAndDevices(exportPath);
+        return NativeModule.DetectSystemAndDevices(exportPath);
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
     public static bool ExportLicensingFile(string exportPath)
     {
-        return Module1.ExportLicensingFile(exportPath);
+        return NativeModule.ExportLicensingFile(exportPath);
     }
 
     public static int ShowMessageBox(nint hWnd, string text, string caption, uint type)
     {
-        return Module1.ShowMessageBox(hWnd, text, caption, type);
+        return NativeModule.ShowMessageBox(hWnd, text, caption, type);
     }
 
     public nint GetSystemIcon(CoreSystemIcon icon)
     {
-        return Module1.GetSystemIcon(icon);
+        return NativeModule.GetSystemIcon(icon);
     }
 
     public void ShowLogs()

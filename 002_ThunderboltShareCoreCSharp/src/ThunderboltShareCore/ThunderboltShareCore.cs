@@ -287,13 +287,13 @@ public unsafe partial class ThunderboltShareCore : IDisposable
     [return: MarshalAs(UnmanagedType.U1)]
     public static bool ShowReleaseNotes()
     {
-        return Module1.ShowReleaseNotes(1) != 0;
+        return NativeModule.ShowReleaseNotes(1) != 0;
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
     public static bool HandlePostUpdate()
     {
-        return Module1.HandlePostUpdate() != 0;
+        return NativeModule.HandlePostUpdate() != 0;
     }
 
     [return: MarshalAs(UnmanagedType.U1)]

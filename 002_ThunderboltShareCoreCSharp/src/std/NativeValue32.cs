@@ -15,7 +15,7 @@ internal struct NativeValue32
 	{
 		if (target != null)
 		{
-			Module1.AssignValue(target, source);
+			NativeModule.AssignValue(target, source);
 		}
 	}
 }

@@ -1,4 +1,4 @@
-// Stand-in for the native engine's global entry points (the C++/CLI thunks of Module1), its settings store,
+// Stand-in for the native engine's global functions (the C++/CLI module's entry points), its settings store,
 // group-policy reader, logger and telemetry client. Everything the engine keeps lives under its home folder:
 // %LOCALAPPDATA%\Thunderbolt Share, or the folder named by THUNDERBOLTSHARE_HOME.
 using System.Runtime.InteropServices;
@@ -126,7 +126,7 @@ namespace ThunderboltShareNative
     }
 }
 
-internal static unsafe class Module1
+internal static unsafe class NativeModule
 {
     // the update feed (AppCast) is not rebuilt; the notes installed beside the program are shown
     public static int ShowReleaseNotes(int show)
